@@ -4,11 +4,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using LeastSquares;
 using System.Globalization;
 using Newtonsoft.Json;
 using System.Text;
 using System.IO.Compression;
+using System.Threading;
+using System.Diagnostics;
 using Path = System.IO.Path;
 using File = System.IO.File;
 
@@ -21,7 +22,7 @@ namespace AntennaDelayCal
             double x = (p[index1 * 4] - p[index2 * 4]) * (p[index1 * 4] - p[index2 * 4]);
             x += (p[index1 * 4 + 1] - p[index2 * 4 + 1]) * (p[index1 * 4 + 1] - p[index2 * 4 + 1]);
             x = Math.Sqrt(x);
-            double h = (p[index1 * 4 + 2] - p[index2 * 4 + 2]) * (p[index1 * 4 + 2] - p[index2 * 4 + 2]);
+            double h = p[index1 * 4 + 2] - p[index2 * 4 + 2];
             if (h < 0)
             {
                 h = -h;
@@ -71,7 +72,7 @@ namespace AntennaDelayCal
             {
                 elcorType = elevationCorrectionType.Outdoor;
             }
-            else if (ElevationAsta.Checked)
+            else if (ElevationMirilio.Checked)
             {
                 elcorType = elevationCorrectionType.AstaZero;
             }
@@ -301,7 +302,7 @@ namespace AntennaDelayCal
                 safeTextUpdate(firmwareDisplay, Firmware);
                 safeTextUpdate(connectedUIDControl, BeaconComs.getUniqID().ToString());
                 safeTextUpdate(connectedFIDControl, BeaconComs.getCurrentID().ToString());
-                if (BeaconComs.getType == BeaconComms.eUnitType.Beacon)
+                if (BeaconComs.getType == BeaconComms.beaconTypes.VIPS_Beacon)
                 {
                     siteID = -1;
                     if (BeaconComs.sendCommandAwaitReply(71, 0x49, out cmdReply, null, true, 100))
@@ -512,6 +513,179 @@ namespace AntennaDelayCal
                 BeaconComs.closeComPort();
             }
         }
+        private void BeaconConnectButton_Click(object sender, EventArgs e)
+        {
+            if (BeaconComSelect.SelectedIndex < 0 || BeaconComSelect.SelectedIndex >= basicCOMPorts.Length)
+            {
+                newStatus("No serial port selected");
+                return;
+            }
+            string portName = basicCOMPorts[BeaconComSelect.SelectedIndex];
+            bool connectToRover = isRover.Checked;
+            bool checkActive = activeOnly.Checked;
+            bool diagnostics = diagModeSelect.Checked;
+            bool surveyConnected = CalcBeaconOnDiagComplete.Checked;
+
+            Thread measureThread = new Thread(() => connectAndMeasure(portName, connectToRover, checkActive, diagnostics, surveyConnected));
+            measureThread.IsBackground = true;
+            measureThread.Start();
+        }
+
+        private void connectAndMeasure(string portName, bool connectToRover, bool checkActive, bool diagnostics, bool surveyConnected)
+        {
+            allowModeChange(false);
+            safeEnableControl(BeaconConnectButton, false);
+            if (BeaconComs.isOpen)
+            {
+                BeaconComs.closeComPort();
+            }
+            if (BeaconComs.openComPort(portName))
+            {
+                if (connectToRover)
+                {
+                    BeaconComs.enterLPCMode();
+                }
+                if (diagnostics)
+                {
+                    runSiteDiagnostics(surveyConnected);
+                }
+                else
+                {
+                    measureBeaconRanges(checkActive);
+                }
+                BeaconComs.closeComPort();
+            }
+            safeEnableControl(BeaconConnectButton, true);
+            allowModeChange(true);
+        }
+
+        // ask the connected unit for the range between two beacons, averaged over a number of pings
+        private bool requestRemoteRange(uint fromID, uint toID, int pings, out remoteRangeResultStruct result)
+        {
+            byte[] payload = new byte[4];
+            payload[0] = (byte)fromID;
+            payload[1] = (byte)toID;
+            BitConverter.GetBytes((ushort)pings).CopyTo(payload, 2);
+            BeaconComs.sendBeaconCommand(71, 82, payload);
+
+            // the reply comes once the pings are done, at about 50 a second
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!checkSerialForData(out result))
+            {
+                if (sw.ElapsedMilliseconds > pings * 20 + 2000)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        private void safeProgressUpdate(ProgressBar UIElement, int value)
+        {
+            if (UIElement.InvokeRequired)
+            {
+                UIElement.BeginInvoke((MethodInvoker)delegate () { UIElement.Value = value; });
+            }
+            else
+            {
+                UIElement.Value = value;
+            }
+        }
+
+        // setup and survey modes: the range between each pair of beacons
+        private void measureBeaconRanges(bool checkActive)
+        {
+            remoteRangeResultStruct result;
+            List<beacon> activeBeacons = new List<beacon>();
+            uint connectedID = checkActive ? BeaconComs.getCurrentID() : 0;
+            foreach (beacon b in beaconLocations)
+            {
+                // with "Check for active beacons" only the beacons that answer a single ping are measured
+                if (!checkActive || b.FID == connectedID || requestRemoteRange(connectedID, b.FID, 1, out result))
+                {
+                    activeBeacons.Add(b);
+                }
+            }
+
+            int pairs = activeBeacons.Count * (activeBeacons.Count - 1) / 2;
+            int done = 0;
+            for (int i = 0; i < activeBeacons.Count; i++)
+            {
+                for (int j = i + 1; j < activeBeacons.Count; j++)
+                {
+                    newStatus("Measuring range from " + activeBeacons[i].FID + " to " + activeBeacons[j].FID);
+                    if (requestRemoteRange(activeBeacons[i].FID, activeBeacons[j].FID, 1000, out result))
+                    {
+                        addRangeResult(result);
+                    }
+                    done++;
+                    safeProgressUpdate(remoteRangeProgress, 100 * done / pairs);
+                }
+            }
+            newStatus("Got " + measurments.Count.ToString() + " measurments");
+            safeShowControl(measurementText, false);
+            safeShowControl(RangesDataTable, true);
+            this.BeginInvoke((MethodInvoker)delegate ()
+            {
+                redrawMeasurmentsTable();
+                if (DelayCalcMode.Checked)
+                {
+                    calculateValues();
+                    updateBeaconTable();
+                }
+                RecalcButton.Enabled = true;
+                beaconSurveyCalc.Enabled = true;
+            });
+        }
+
+        // site diagnostic mode: pings and the CIR from the connected beacon to every other beacon
+        private void runSiteDiagnostics(bool surveyConnected)
+        {
+            diagnosticBeaconID = BeaconComs.getCurrentID();
+            diagnosticPings = new List<remoteRangeResultStruct>();
+            CIRResults = new List<CIRResult>();
+            measurments = new List<measurment>();
+            int done = 0;
+            foreach (beacon b in beaconLocations)
+            {
+                if (b.FID != diagnosticBeaconID)
+                {
+                    newStatus("Pinging beacon " + b.FID);
+                    remoteRangeResultStruct result;
+                    if (requestRemoteRange(diagnosticBeaconID, b.FID, diagnosticPingsToAverage, out result))
+                    {
+                        diagnosticPings.Add(result);
+                    }
+                    byte[] cirReply;
+                    if (BeaconComs.sendCommandAwaitReply(71, 67, out cirReply, new byte[] { (byte)b.FID }, true, 1000))
+                    {
+                        CIRResult cir = new CIRResult();
+                        cir.ID = b.FID;
+                        cir.samples = new short[cirReply.Length / 2];
+                        Buffer.BlockCopy(cirReply, 0, cir.samples, 0, cir.samples.Length * 2);
+                        CIRResults.Add(cir);
+                    }
+                }
+                done++;
+                safeProgressUpdate(remoteRangeProgress, 100 * done / beaconLocations.Count);
+            }
+            createMeasurmentsFromPings();
+            newStatus("Got " + diagnosticPings.Count.ToString() + " ranges from beacon " + diagnosticBeaconID.ToString());
+            safeShowControl(RangesDataTable, true);
+            safeEnableControl(viewCIRButton, true);
+            this.BeginInvoke((MethodInvoker)delegate ()
+            {
+                redrawMeasurmentsTable();
+                beacon connectedBeacon = GetBeacon(diagnosticBeaconID);
+                if (surveyConnected && connectedBeacon != null)
+                {
+                    connectedBeacon.used = false;
+                    SurveyAllRadio.Checked = true;
+                    beaconSurveyCalculate();
+                }
+            });
+        }
+
         private void resetButton_Click(object sender, EventArgs e)
         {
             reset();

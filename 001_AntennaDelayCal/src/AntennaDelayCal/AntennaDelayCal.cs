@@ -12,6 +12,44 @@ namespace AntennaDelayCal
 {
     public partial class AntennaDelayCal : Form
     {
+        private List<beacon> beaconLocations = new List<beacon>();
+        private List<measurment> measurments = new List<measurment>();
+        private List<measurment> measurmentsToUse = new List<measurment>();
+        private SetupFileParser fullSiteDetails = new SetupFileParser();
+        private BeaconComms.BeaconDebugComs BeaconComs = new BeaconComms.BeaconDebugComs();
+        private string[] basicCOMPorts = new string[0];
+
+        // antenna delays of the connected unit: channel 4 and 7, PRF 16 and 64 MHz
+        private float[] delays = new float[4];
+        private bool[] delaysChanged = new bool[4];
+        private int siteID = -1;
+        private string Firmware = "";
+
+        private float rangeMismatchWarningThreshold = 0.2f;
+        private float rangeMismatchErrorThreshold = 0.5f;
+
+        private surveyMode surveType = surveyMode.AllSingle;
+        private uint[] beaconSurveyTarget = new uint[4];
+
+        // site diagnostics
+        private List<remoteRangeResultStruct> diagnosticPings = new List<remoteRangeResultStruct>();
+        private List<CIRResult> CIRResults = new List<CIRResult>();
+        private int diagnosticPingsToAverage = 1000;   // pings asked of each beacon, more than 800 so that the ranges are used
+        private uint diagnosticBeaconID;
+
+        // used by the static fit functions
+        private static double roverWeight = 1.0;
+        private static elevationCorrectionType ElModeToUse = elevationCorrectionType.Off;
+        private static double b1x;
+        private static double b1y;
+        private static double bearingB1toB2;
+
+        public AntennaDelayCal()
+        {
+            InitializeComponent();
+            PortRefreshButton_Click_1(this, EventArgs.Empty);
+        }
+
         private bool checkSerialForData(out remoteRangeResultStruct result)
         {
             byte[] bytes;
@@ -222,17 +260,17 @@ namespace AntennaDelayCal
 
             switch (fullSiteDetails.ElevationCorrectionMode) {
 
-                case elevationCorrection.off:
+                case elevationCorrection.NoElevation:
                     ElevationOff.Checked = true;
                     break;
-                case elevationCorrection.small:
+                case elevationCorrection.SmallRoom:
                     ElevationSmall.Checked = true;
                     break;
-                case elevationCorrection.large:
+                case elevationCorrection.LargeRoom:
                     ElevationLarge.Checked = true;
                     break;
-                case elevationCorrection.asta0:
-                    ElevationAsta.Checked = true;
+                case elevationCorrection.BrisaFen:
+                    ElevationMirilio.Checked = true;
                     break;
 
             }
@@ -297,6 +335,28 @@ namespace AntennaDelayCal
                 }
             }
 
+        }
+
+        // add a remote range reply to the ranges and mark both its beacons as measured
+        private void addRangeResult(remoteRangeResultStruct result, bool OrderIDs = true)
+        {
+            addMeasurment(result.from, result.to, result.range, (uint)result.count, OrderIDs);
+            foreach (beacon b in beaconLocations)
+            {
+                if (b.FID == result.from || b.FID == result.to)
+                {
+                    b.goodData = true;
+                }
+            }
+        }
+
+        // ranges from the diagnostic beacon to each beacon, kept in the order pinged so that the "To" column is the beacon
+        private void createMeasurmentsFromPings()
+        {
+            foreach (remoteRangeResultStruct ping in diagnosticPings)
+            {
+                addRangeResult(ping, false);
+            }
         }
 
         private void readMeasurmentFile(string file)

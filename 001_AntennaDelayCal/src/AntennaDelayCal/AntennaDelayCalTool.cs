@@ -10,7 +10,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 using System.Management;
 using SetupFile;
 using Newtonsoft.Json;
-using LeastSquares;
 using MPFitLib;
 
 namespace AntennaDelayCal
@@ -626,6 +625,70 @@ namespace AntennaDelayCal
         private void viewCIRButton_Click(object sender, EventArgs e)
         {
             showCIR();
+        }
+
+        private void setSurveyTargetIDs()
+        {
+            ComboBox[] surveyIDSelects = { beaconSurveyIDSelect, beacon2SurveyIDSelect, beaconSurveyIDSelect3, beaconSurveyIDSelect4 };
+            for (int i = 0; i < surveyIDSelects.Length; i++)
+            {
+                beaconSurveyTarget[i] = surveyIDSelects[i].SelectedItem != null ? (uint)surveyIDSelects[i].SelectedItem : 0;
+            }
+        }
+
+        private void beaconGroupBox_DragEnter(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+            {
+                e.Effect = DragDropEffects.Copy;
+            }
+        }
+
+        private void beaconGroupBox_DragDrop(object sender, DragEventArgs e)
+        {
+            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+            readBeaconJson(files[0]);
+            if (beaconLocations.Count > 0)
+            {
+                SiteConfigNeededText.Visible = false;
+                measurementText.Visible = true;
+                BeaconConnectButton.Enabled = true;
+            }
+        }
+
+        private void Measurments_DragEnter(object sender, DragEventArgs e)
+        {
+            beaconGroupBox_DragEnter(sender, e);
+        }
+
+        private void Measurments_DragDrop(object sender, DragEventArgs e)
+        {
+            if (beaconLocations.Count == 0)
+            {
+                newStatus("Drop a site config file on the beacon table first");
+                return;
+            }
+            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+            readMeasurmentFile(files[0]);
+            measurementText.Visible = false;
+            if (DelayCalcMode.Checked)
+            {   // the survey and diagnostic modes keep the delays they have
+                calculateValues();
+                updateBeaconTable();
+            }
+            safeEnableControl(RecalcButton, true);
+            safeEnableControl(beaconSurveyCalc, true);
+        }
+
+        private void PortRefreshButton_Click_1(object sender, EventArgs e)
+        {
+            basicCOMPorts = SerialPort.GetPortNames();
+            BeaconComSelect.Items.Clear();
+            BeaconComSelect.Items.AddRange(basicCOMPorts);
+            if (basicCOMPorts.Length > 0)
+            {
+                BeaconComSelect.SelectedIndex = 0;
+            }
         }
 
         /// <summary>

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using MainForm = AntennaDelayCal.AntennaDelayCal;
+
+// the form is a single-threaded UI: one test at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AntennaDelayCal.Tests
+{
+    // reaches the form's private members as its own handlers do
+    static class FormHelper
+    {
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        public static string DataFile(string name)
+        {
+            return Path.Combine(Path.GetDirectoryName(typeof(FormHelper).Assembly.Location), "Data", name);
+        }
+
+        // the main window as Program builds it, shown
+        public static MainForm NewForm()
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        public static object Call(object target, string method, params object[] args)
+        {
+            Type type = target as Type ?? target.GetType();
+            MethodInfo m = type.GetMethods(All).Single(x => x.Name == method && x.GetParameters().Length == args.Length);
+            try
+            {
+                object result = m.Invoke(target is Type ? null : target, args);
+                Application.DoEvents();
+                return result;
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        public static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, All).GetValue(target);
+        }
+
+        public static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, All).SetValue(target, value);
+        }
+
+        // a file dropped on a table, through the handler that the designer wires to it
+        public static void Drop(MainForm form, string handler, string file)
+        {
+            DataObject data = new DataObject(DataFormats.FileDrop, new[] { file });
+            Call(form, handler, form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+        }
+
+        public static MainForm LoadSite(string siteFile, string rangesFile = null)
+        {
+            MainForm form = NewForm();
+            Drop(form, "beaconGroupBox_DragDrop", DataFile(siteFile));
+            if (rangesFile != null)
+            {
+                Drop(form, "Measurments_DragDrop", DataFile(rangesFile));
+            }
+            return form;
+        }
+
+        public static beacon Beacon(MainForm form, uint fid)
+        {
+            return Get<System.Collections.Generic.List<beacon>>(form, "beaconLocations").Single(b => b.FID == fid);
+        }
+    }
+}
