@@ -18,7 +18,13 @@ namespace AntennaDelayCal.Tests
 
         public static string DataFile(string name)
         {
-            return Path.Combine(Path.GetDirectoryName(typeof(FormHelper).Assembly.Location), "Data", name);
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(FormHelper).Assembly.CodeBase).LocalPath), "Data", name);
+        }
+
+        // a file name that is not taken yet
+        public static string TempFile(string name)
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_" + name);
         }
 
         // the main window as Program builds it, shown
@@ -61,6 +67,60 @@ namespace AntennaDelayCal.Tests
         {
             DataObject data = new DataObject(DataFormats.FileDrop, new[] { file });
             Call(form, handler, form, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+        }
+
+        // answers the next modal window (a dialog, a message box or a file dialog) once it shows
+        public static void AnswerDialog(Action<Form> answer)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                    answer(dialog);
+                }
+            };
+            timer.Start();
+        }
+
+        public static Control Find(Control parent, Func<Control, bool> match)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                Control found = match(c) ? c : Find(c, match);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        // the text of the next message box, which is then closed
+        public static Func<string> AnswerMessageBox()
+        {
+            string text = null;
+            AnswerDialog(dialog =>
+            {
+                text = string.Join(" ", dialog.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(dialog)));
+                dialog.Close();
+            });
+            return () => text;
+        }
+
+        // the next file dialog takes this file name
+        public static void AnswerFileDialog(string fileName)
+        {
+            AnswerDialog(dialog =>
+            {
+                int nameTop = Find(dialog, c => c.Text == "File name:").Top;
+                Find(dialog, c => c is ComboBox && c.Top == nameTop).Text = fileName;
+                ((Button)Find(dialog, c => c is Button && (c.Text == "Save" || c.Text == "Open"))).PerformClick();
+            });
         }
 
         public static MainForm LoadSite(string siteFile, string rangesFile = null)
