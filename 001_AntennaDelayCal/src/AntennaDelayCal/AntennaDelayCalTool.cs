@@ -289,7 +289,7 @@ namespace AntennaDelayCal
                     inParam[5] = Math.Asin(YPosDelta / fullData.pairDistance12);
                     try
                     {
-                        inParam[4] = Math.Asin(XPosDelta / (Math.Cos(inParam[5]) * fullData.pairDistance12));
+                        inParam[4] = Math.Asin(-ZPosDelta / (Math.Cos(inParam[5]) * fullData.pairDistance12));
                     }
                     catch
                     {
