@@ -577,7 +577,7 @@ namespace AntennaDelayCal
                     return false;
                 }
             }
-            return true;
+            return result.count > 0;    // a reply with no pings back: the beacon did not answer
         }
 
         private void safeProgressUpdate(ProgressBar UIElement, int value)
