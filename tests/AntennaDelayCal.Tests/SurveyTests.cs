@@ -62,6 +62,27 @@ namespace AntennaDelayCal.Tests
             }
         }
 
+        // 2D keeps the heights: the pair's are set right, well away from the used beacons' heights
+        [Fact]
+        public void TwoDPairSurveyPlacesThePairWhenHeightsDiffer()
+        {
+            using (MainForm form = SurveySite())
+            {
+                Beacon(form, 5).ZPos = TruePositions[4][2];
+                Beacon(form, 6).ZPos = TruePositions[5][2];
+                Get<RadioButton>(form, "survey2Radio").Checked = true;
+                Get<NumericUpDown>(form, "survey2Distance12").Value = 10.2m;
+                Func<string> message = AnswerMessageBox();
+                Call(form, "beaconSurveyCalc_Click", form, EventArgs.Empty);
+                Assert.Contains("2D distance is ", message());
+                for (uint i = 5; i <= 6; i++)
+                {
+                    Assert.Equal(TruePositions[i - 1][0], Beacon(form, i).XPos, 2);
+                    Assert.Equal(TruePositions[i - 1][1], Beacon(form, i).YPos, 2);
+                }
+            }
+        }
+
         [Fact]
         public void SurveyWithoutUsableRangesSaysSo()
         {

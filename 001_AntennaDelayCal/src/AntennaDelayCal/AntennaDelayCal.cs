@@ -1034,9 +1034,10 @@ namespace AntennaDelayCal
                     double b1b2 = _d.beacons[_d.beaconIndex[index]].delay;
                     double dx = beaconPositions[index][0] - other.XPos;
                     double dy1 = beaconPositions[index][1] - other.YPos;
+                    double dz = _d.beacons[_d.beaconIndex[index]].ZPos - other.ZPos;
 
 
-                    dy[i] = Math.Sqrt(dx * dx + dy1 * dy1) - _d.measurments[i].Measured + other.delay + b1b2;
+                    dy[i] = Math.Sqrt(dx * dx + dy1 * dy1 + dz * dz) - _d.measurments[i].Measured + other.delay + b1b2;
                     
                 }
                 else
