@@ -204,5 +204,26 @@ namespace AntennaDelayCal.Tests
                 Assert.Equal(15, Get<List<measurment>>(form, "measurments").Count);
             }
         }
+
+        [Fact]
+        public void SiteWithoutRoversSavesAsJsonAndReloads()
+        {
+            string site = TempFile("site.json");
+            File.WriteAllLines(site, File.ReadAllLines(DataFile("site_survey.json")).Where(l => !l.Contains("Rovers")));
+            string json = TempFile("results.json");
+            using (var form = NewForm())
+            {
+                Drop(form, "beaconGroupBox_DragDrop", site);
+                Call(form, "makeRover_Click", form, EventArgs.Empty);
+                AnswerFileDialog(json);
+                Call(form, "saveJSONButton_Click", form, EventArgs.Empty);
+            }
+            using (var form = NewForm())
+            {
+                Drop(form, "beaconGroupBox_DragDrop", json);
+                Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 6 }, Get<List<beacon>>(form, "beaconLocations").Select(b => b.FID));
+                Assert.Equal(new[] { 9.8, 12.0 }, new[] { Beacon(form, 5).XPos, Beacon(form, 6).XPos });
+            }
+        }
     }
 }

@@ -397,6 +397,7 @@ namespace AntennaDelayCal
                     }
                     if ((currentSite != null) && (currentRadio != null))
                     {
+                        fullSiteDetails.SetBeacons(currentSite.Beacons.Select(b => new SetupFile.JSONbeacon(b.ID, b.x, b.y, b.z, b.delay)).ToArray());
                         updateBeaconListFromFullSite();
                         saveJSONButton.Enabled = true;
                     }
@@ -829,7 +830,7 @@ namespace AntennaDelayCal
             {
                 rovers++;
             }
-            SetupFile.JSONRover[] roverDetails = fullSiteDetails.GetRovers();
+            SetupFile.JSONRover[] roverDetails = fullSiteDetails.GetRovers() ?? new SetupFile.JSONRover[0];
             if (roverDetails.Length == rovers)
             {
                 for (int i = 0; i < rovers; i++)
@@ -981,7 +982,7 @@ namespace AntennaDelayCal
         }
         private void makeRover_Click(object sender, EventArgs e)
         {
-            int rovers = fullSiteDetails.GetRovers().Length;
+            int rovers = fullSiteDetails.GetRovers()?.Length ?? 0;
             for (int i = 0; i < rovers; i++)
             {
                 beaconLocations[beaconLocations.Count - 1 - i].XPos = beaconLocations[beaconLocations.Count - 1 - rovers - i].XPos;
