@@ -830,8 +830,8 @@ namespace AntennaDelayCal
             {
                 rovers++;
             }
-            SetupFile.JSONRover[] roverDetails = fullSiteDetails.GetRovers() ?? new SetupFile.JSONRover[0];
-            if (roverDetails.Length == rovers)
+            SetupFile.JSONRover[] roverDetails = fullSiteDetails.GetRovers();
+            if ((roverDetails == null ? 0 : roverDetails.Length) == rovers)
             {
                 for (int i = 0; i < rovers; i++)
                 {
@@ -982,7 +982,7 @@ namespace AntennaDelayCal
         }
         private void makeRover_Click(object sender, EventArgs e)
         {
-            int rovers = fullSiteDetails.GetRovers()?.Length ?? 0;
+            int rovers = fullSiteDetails.GetRovers() == null ? 0 : fullSiteDetails.GetRovers().Length;
             for (int i = 0; i < rovers; i++)
             {
                 beaconLocations[beaconLocations.Count - 1 - i].XPos = beaconLocations[beaconLocations.Count - 1 - rovers - i].XPos;
