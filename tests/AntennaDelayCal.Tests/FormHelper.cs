@@ -70,7 +70,7 @@ namespace AntennaDelayCal.Tests
         }
 
         // answers the next modal window (a dialog, a message box or a file dialog) once it shows
-        public static void AnswerDialog(Action<Form> answer)
+        public static Timer AnswerDialog(Action<Form> answer)
         {
             Timer timer = new Timer();
             timer.Interval = 100;
@@ -85,6 +85,7 @@ namespace AntennaDelayCal.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         public static Control Find(Control parent, Func<Control, bool> match)
@@ -106,10 +107,15 @@ namespace AntennaDelayCal.Tests
             string text = null;
             AnswerDialog(dialog =>
             {
-                text = string.Join(" ", dialog.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(dialog)));
+                text = MessageText(dialog);
                 dialog.Close();
             });
             return () => text;
+        }
+
+        public static string MessageText(Form messageBox)
+        {
+            return string.Join(" ", messageBox.GetType().GetFields(All).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(messageBox)));
         }
 
         // the next file dialog takes this file name

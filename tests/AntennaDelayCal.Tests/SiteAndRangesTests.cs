@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static AntennaDelayCal.Tests.FormHelper;
@@ -35,16 +37,28 @@ namespace AntennaDelayCal.Tests
             }
         }
 
+        // on a machine whose decimal mark is a comma the file's dots are still read as decimal points
         [Fact]
         public void RangesFileDroppedOnRangesTableSkipsMalformedLineAndEnablesCalculate()
         {
-            using (var form = LoadSite("site.json", "ranges.txt"))
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            System.Windows.Forms.Timer misreadRanges = AnswerDialog(box => box.Close());   // too few ranges to calculate with
+            try
             {
-                DataGridView table = Get<DataGridView>(form, "RangesDataTable");
-                Assert.Equal(15, table.Rows.Count);     // the "3,x,12.5,1000" line is left out
-                DataGridViewCellCollection first = table.Rows[0].Cells;
-                Assert.Equal(new object[] { "1", "2", "20.925", "20.905", "0.020", "1000", true }, first.Cast<DataGridViewCell>().Select(c => c.Value).ToArray());
-                Assert.True(Get<Button>(form, "RecalcButton").Enabled);
+                using (var form = LoadSite("site.json", "ranges.txt"))
+                {
+                    DataGridView table = Get<DataGridView>(form, "RangesDataTable");
+                    Assert.Equal(15, table.Rows.Count);     // the "3,x,12.5,1000" line is left out
+                    DataGridViewCellCollection first = table.Rows[0].Cells;
+                    Assert.Equal(new object[] { "1", "2", "20.925", "20.905", "0.020", "1000", true }, first.Cast<DataGridViewCell>().Select(c => c.Value).ToArray());
+                    Assert.True(Get<Button>(form, "RecalcButton").Enabled);
+                }
+            }
+            finally
+            {
+                misreadRanges.Dispose();
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 
@@ -75,6 +89,23 @@ namespace AntennaDelayCal.Tests
                     Assert.Equal(TruePositions[i - 1][0], Beacon(form, i).XPos, 3);
                     Assert.Equal(TruePositions[i - 1][1], Beacon(form, i).YPos, 3);
                 }
+            }
+        }
+
+        // the rover (FID 250) stands where beacon 6 was and its ranges are re-checked against the fitted positions
+        [Fact]
+        public void PositionCalculationUpdatesTheTruthOfRoverRanges()
+        {
+            string ranges = TempFile("ranges.txt");
+            File.WriteAllLines(ranges, File.ReadAllLines(DataFile("ranges_outdoor.txt")).Select(l => l.Replace(",6,", ",250,")));
+            using (var form = LoadSite("site_moved.json"))
+            {
+                Call(form, "makeRover_Click", form, EventArgs.Empty);
+                Get<RadioButton>(form, "calc2DNoDelay").Checked = true;
+                Drop(form, "Measurments_DragDrop", ranges);
+                List<beacon> beacons = Get<List<beacon>>(form, "beaconLocations");
+                Assert.Equal(5, Get<List<measurment>>(form, "measurments").Count(m => beacons[m.index2].FID == 250));
+                Assert.All(Get<List<measurment>>(form, "measurments"), m => Assert.Equal(beacons[m.index1].distanceToBeacon(beacons[m.index2]), m.Truth, 9));
             }
         }
 
@@ -185,6 +216,10 @@ namespace AntennaDelayCal.Tests
                 Call(form, "moveBeacon", 250u, 0.0, 0.0, 0.0, 0.123, 200u);
                 AnswerFileDialog(csv);
                 Call(form, "saveButton_Click", form, EventArgs.Empty);
+                AnswerDialog(dialog => ((Button)Find(dialog, c => c is Button && c.Text == "Cancel")).PerformClick());
+                Call(form, "saveJSONButton_Click", form, EventArgs.Empty);
+                // a cancelled save leaves the site as it was, rover included, for the next save
+                Assert.Equal(7, Get<SetupFile.SetupFileParser>(form, "fullSiteDetails").GetBeacons().Length);
                 AnswerFileDialog(json);
                 Call(form, "saveJSONButton_Click", form, EventArgs.Empty);
                 AnswerFileDialog(rangesFile);
@@ -202,6 +237,31 @@ namespace AntennaDelayCal.Tests
                 Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 6, 250 }, Get<List<beacon>>(form, "beaconLocations").Select(b => b.FID));
                 Assert.Equal(TrueDelays.Concat(new[] { 0.123 }), Get<List<beacon>>(form, "beaconLocations").Select(b => b.delay));
                 Assert.Equal(15, Get<List<measurment>>(form, "measurments").Count);
+            }
+        }
+
+        // the table holds one rover (FID 250): a site with two is not saved with its second rover as a beacon
+        [Fact]
+        public void SiteWithMoreRoversThanTheTableHoldsIsNotSavedAsJson()
+        {
+            string site = TempFile("site.json");
+            File.WriteAllText(site, File.ReadAllText(DataFile("site.json")).Replace("\"Rovers\": [", "\"Rovers\": [ { \"Identifier\": 201 },"));
+            using (var form = NewForm())
+            {
+                Drop(form, "beaconGroupBox_DragDrop", site);
+                bool saveDialogShown = false;
+                System.Windows.Forms.Timer saveDialog = null;
+                string message = null;
+                AnswerDialog(box =>
+                {
+                    message = MessageText(box);
+                    box.Close();
+                    saveDialog = AnswerDialog(dialog => { saveDialogShown = true; ((Button)Find(dialog, c => c is Button && c.Text == "Cancel")).PerformClick(); });
+                });
+                Call(form, "saveJSONButton_Click", form, EventArgs.Empty);
+                saveDialog.Dispose();
+                Assert.Contains("please add all rovers", message);
+                Assert.False(saveDialogShown);
             }
         }
 

@@ -155,6 +155,7 @@ namespace AntennaDelayCal
                 }
 
                 fullSiteDetails.writeSetup(tmpFile);
+                fullSiteDetails.SetBeacons(fullDetails);    // the rovers stay in the site's beacons, as in the table
             }
             catch
             {
@@ -842,6 +843,7 @@ namespace AntennaDelayCal
             else
             {
                 MessageBox.Show("When calibrating rovers with the new format setup file please add all rovers to the config file before loading it into this tool");
+                return;
             }
             SaveFileDialog SFD = new SaveFileDialog();
             SFD.Filter = "JSON|*.json";
@@ -858,6 +860,7 @@ namespace AntennaDelayCal
                     }
                 }
             }
+            fullSiteDetails.SetBeacons(fullDetails);    // the rovers stay in the site's beacons, as in the table
         }
         private void RecalcButton_Click(object sender, EventArgs e)
         {

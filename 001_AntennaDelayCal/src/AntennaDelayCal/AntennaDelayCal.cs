@@ -381,7 +381,7 @@ namespace AntennaDelayCal
                     {
                         uint id1 = uint.Parse(elements[0]);
                         uint id2 = uint.Parse(elements[1]);
-                        double measurement = double.Parse(elements[2]);
+                        double measurement = double.Parse(elements[2], CultureInfo.InvariantCulture);
                         uint count = uint.Parse(elements[3]);
 
                         addMeasurment(id1, id2, measurement, count);
@@ -881,8 +881,8 @@ namespace AntennaDelayCal
                 // Calculate the truth from measured pairs
                 foreach (measurment m in measurments)
                 {
-                    beacon b1 = GetBeacon((uint)(m.index1 + 1));
-                    beacon b2 = GetBeacon((uint)(m.index2 + 1));
+                    beacon b1 = GetBeacon(GetBeaconIDFromIndex(m.index1));
+                    beacon b2 = GetBeacon(GetBeaconIDFromIndex(m.index2));
                     if (b1 != null && b2 != null)
                     {
                         m.Truth = b1.distanceToBeacon(b2);
