@@ -60,6 +60,11 @@ namespace AntennaDelayCal.Tests
                 Assert.Equal(centre, Enumerable.Range(0, 100).Min(i => hdop[i, i]), 2);
                 Assert.NotNull(Get<PictureBox>(plot, "plotBox").Image);
             }
+            // two beacons fix no position: every DOP is the invalid flag
+            DOPCalculator pair = new DOPCalculator();
+            pair.setBeacons(square.GetRange(0, 2));
+            DOPCalculator.DOPValues dop = pair.DOPCalculate(10, 10);
+            Assert.Equal(new double[] { DOPCalculator.invalidFlag, DOPCalculator.invalidFlag, DOPCalculator.invalidFlag }, new[] { dop.GDOP, dop.HDOP, dop.VDOP });
             using (var form = LoadSite("site.json"))
             {
                 Call(form, "resetButton_Click", form, EventArgs.Empty);

@@ -175,6 +175,8 @@ namespace AntennaDelayCal
                 returnDOP.GDOP = Math.Sqrt(HTH.Trace());
                 returnDOP.HDOP = Math.Sqrt(HTH[0, 0] + HTH[1, 1]);
                 returnDOP.VDOP = Math.Sqrt(HTH[2, 2]);
+                if (double.IsNaN(returnDOP.GDOP) || double.IsInfinity(returnDOP.GDOP)) returnDOP.GDOP = invalidFlag;
+                if (returnDOP.GDOP > invalidFlag) returnDOP.GDOP = invalidFlag;
                 if (double.IsNaN(returnDOP.HDOP) || double.IsInfinity(returnDOP.HDOP)) returnDOP.HDOP = invalidFlag;
                 if (returnDOP.HDOP > invalidFlag) returnDOP.HDOP = invalidFlag;
                 if (double.IsNaN(returnDOP.VDOP) || double.IsInfinity(returnDOP.VDOP)) returnDOP.VDOP = invalidFlag;
