@@ -95,30 +95,32 @@ namespace AntennaDelayCal.Tests
             }
         }
 
-        // a 10 m square, beacons 1 2 4 3 round it, placed at (1, 2) and turned by 0.5 rad
+        // a 10 m square, beacons 1 2 4 3 round it, placed at (1, 2) and turned; turned by 3 rad beacons 3 and 4 lie across +-pi from 2
         [Theory]
-        [InlineData("calculate2DBeaconLocations")]
-        [InlineData("calculate3DBeaconLocations")]
-        public void ConstrainedPositionsPlaceAKnownSquare(string function)
+        [InlineData("calculate2DBeaconLocations", 0.5)]
+        [InlineData("calculate3DBeaconLocations", 0.5)]
+        [InlineData("calculate2DBeaconLocations", 3.0)]
+        [InlineData("calculate3DBeaconLocations", 3.0)]
+        public void ConstrainedPositionsPlaceAKnownSquare(string function, double turn)
         {
+            double c = Math.Cos(turn), s = Math.Sin(turn);
+            double[][] corners = { new double[] { 0, 0 }, new double[] { 10, 0 }, new double[] { 0, 10 }, new double[] { 10, 10 } };
             fullSurveyData square = new fullSurveyData();
             square.beaconsInStructure = 4;
             square.beaconIndex = new[] { 0, 1, 2, 3 };
-            square.beacons = new List<beacon> { new beacon(), new beacon { XPos = 10 }, new beacon { YPos = 10 }, new beacon { XPos = 10, YPos = 10 } };
+            square.beacons = corners.Select(p => new beacon { XPos = c * p[0] - s * p[1], YPos = s * p[0] + c * p[1] }).ToList();
             square.pairDistance12 = 10;
             square.pairDistance13 = 10;
             square.pairDistance14 = (float)Math.Sqrt(200);
             square.pairDistance23 = (float)Math.Sqrt(200);
             square.pairDistance24 = 10;
             square.pairDistance34 = 10;
-            double[] solution = function.StartsWith("calculate2D") ? new[] { 1, 2, 0.5 } : new[] { 1, 2, 3, 0, 0, 0.5 };
+            double[] solution = function.StartsWith("calculate2D") ? new[] { 1, 2, turn } : new[] { 1, 2, 3, 0, 0, turn };
 
             object[] args = { square, solution, null };
             Assert.True((bool)typeof(MainForm).GetMethod(function, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args));
             List<double[]> positions = (List<double[]>)args[2];
 
-            double c = Math.Cos(0.5), s = Math.Sin(0.5);
-            double[][] corners = { new double[] { 0, 0 }, new double[] { 10, 0 }, new double[] { 0, 10 }, new double[] { 10, 10 } };
             for (int i = 0; i < 4; i++)
             {
                 Assert.Equal(1 + c * corners[i][0] - s * corners[i][1], positions[i][0], 4);

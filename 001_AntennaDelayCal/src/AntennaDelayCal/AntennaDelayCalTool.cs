@@ -295,6 +295,10 @@ namespace AntennaDelayCal
                     {
                         inParam[4] = 0.0;
                     }
+                    if (double.IsNaN(inParam[4]))   // Asin gives NaN, not an exception, out of its range
+                    {
+                        inParam[4] = 0.0;
+                    }
                     inParam[3] = 0.0;
 
                     fitResult = new mp_result(inParam.Length);
@@ -364,7 +368,7 @@ namespace AntennaDelayCal
             double solutionY = Math.Sqrt(distSq13 - solutionX * solutionX);
 
             double solveRightSolutionHeading = Math.Atan2(fullData.beacons[fullData.beaconIndex[2]].YPos - fullData.beacons[fullData.beaconIndex[0]].YPos, fullData.beacons[fullData.beaconIndex[2]].XPos - fullData.beacons[fullData.beaconIndex[0]].XPos);
-            if (solveRightSolutionHeading < heading)
+            if (Math.Sin(solveRightSolutionHeading - heading) < 0)
             {
                 solutionY = -solutionY;
             }
@@ -384,7 +388,7 @@ namespace AntennaDelayCal
             double solutionY_4 = Math.Sqrt(distSq14 - solutionX_4 * solutionX_4);
 
             double solveRightSolutionHeading_4 = Math.Atan2(fullData.beacons[fullData.beaconIndex[3]].YPos - fullData.beacons[fullData.beaconIndex[0]].YPos, fullData.beacons[fullData.beaconIndex[3]].XPos - fullData.beacons[fullData.beaconIndex[0]].XPos);
-            if (solveRightSolutionHeading_4 < heading)
+            if (Math.Sin(solveRightSolutionHeading_4 - heading) < 0)
             {
                 solutionY_4 = -solutionY_4;
             }
@@ -480,7 +484,7 @@ namespace AntennaDelayCal
             baseBeacon12[1] = Math.Sqrt(distSq13 - baseBeacon12[0] * baseBeacon12[0]);
   
             double solveRightSolutionHeading = Math.Atan2(fullData.beacons[fullData.beaconIndex[2]].YPos - fullData.beacons[fullData.beaconIndex[0]].YPos, fullData.beacons[fullData.beaconIndex[2]].XPos - fullData.beacons[fullData.beaconIndex[0]].XPos);
-            if (solveRightSolutionHeading < heading)
+            if (Math.Sin(solveRightSolutionHeading - heading) < 0)
             {
                 baseBeacon12[1] = -baseBeacon12[1];
             }
@@ -505,7 +509,7 @@ namespace AntennaDelayCal
             baseBeacon12[1] = Math.Sqrt(distSq14 - baseBeacon12[0] * baseBeacon12[0]);
             
             double solveRightSolutionHeading_4 = Math.Atan2(fullData.beacons[fullData.beaconIndex[3]].YPos - fullData.beacons[fullData.beaconIndex[0]].YPos, fullData.beacons[fullData.beaconIndex[3]].XPos - fullData.beacons[fullData.beaconIndex[0]].XPos);
-            if (solveRightSolutionHeading_4 < heading)
+            if (Math.Sin(solveRightSolutionHeading_4 - heading) < 0)
             {
                 baseBeacon12[1] = -baseBeacon12[1];
             }
