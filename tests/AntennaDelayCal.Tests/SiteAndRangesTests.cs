@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static AntennaDelayCal.Tests.FormHelper;
@@ -41,9 +40,9 @@ namespace AntennaDelayCal.Tests
         [Fact]
         public void RangesFileDroppedOnRangesTableSkipsMalformedLineAndEnablesCalculate()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            System.Windows.Forms.Timer misreadRanges = AnswerDialog(box => box.Close());   // too few ranges to calculate with
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Timer misreadRanges = AnswerDialog(box => box.Close());   // too few ranges to calculate with
             try
             {
                 using (var form = LoadSite("site.json", "ranges.txt"))
@@ -58,7 +57,7 @@ namespace AntennaDelayCal.Tests
             finally
             {
                 misreadRanges.Dispose();
-                Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
@@ -250,7 +249,7 @@ namespace AntennaDelayCal.Tests
             {
                 Drop(form, "beaconGroupBox_DragDrop", site);
                 bool saveDialogShown = false;
-                System.Windows.Forms.Timer saveDialog = null;
+                Timer saveDialog = null;
                 string message = null;
                 AnswerDialog(box =>
                 {
