@@ -232,9 +232,11 @@ namespace SetupFile
                 return false;
             try
             {
-                StreamWriter outFile = new StreamWriter(File.Open(filename, FileMode.Create));
-                outFile.WriteLine(JsonConvert.SerializeObject(SetupData, Formatting.Indented));
-                outFile.Close();
+                using (StreamWriter outFile = new StreamWriter(File.Open(filename, FileMode.Create)))
+                {
+                    outFile.WriteLine(JsonConvert.SerializeObject(SetupData, Formatting.Indented));
+                    outFile.Close();
+                }
             }
             catch
             {
@@ -247,9 +249,11 @@ namespace SetupFile
             setupLoaded = false;
             try
             {
-                StreamReader inFile = new StreamReader(File.Open(filename, FileMode.Open));
-                SetupData = JsonConvert.DeserializeObject<SiteInfo>(inFile.ReadToEnd());
-                inFile.Close();
+                using (StreamReader inFile = new StreamReader(File.Open(filename, FileMode.Open)))
+                {
+                    SetupData = JsonConvert.DeserializeObject<SiteInfo>(inFile.ReadToEnd());
+                    inFile.Close();
+                }
             }
             catch (Exception)
             {
@@ -313,6 +317,7 @@ namespace SetupFile
             newBeacon.XMetres = x;
             newBeacon.YMetres = y;
             newBeacon.UpMetres = z;
+            newBeacon.DelayMetres = delay;
             newBeacons.Add(newBeacon);
 
             SetupData.SystemConfiguration.Beacons = newBeacons.ToArray();

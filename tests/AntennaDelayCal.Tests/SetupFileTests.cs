@@ -44,6 +44,8 @@ namespace AntennaDelayCal.Tests
             Assert.Equal(elevationCorrection.NoElevation, empty.ElevationCorrectionMode);
             Assert.False(empty.writeSetup(file));
             Assert.False(empty.readSetup(DataFile("ranges.txt")));
+            Assert.True(empty.addBeacon(7, 1.0, 2.0, 3.0, 0.25));
+            Assert.Equal(0.25, empty.GetBeacons()[0].DelayMetres);
         }
     }
 }
