@@ -249,7 +249,7 @@ namespace SetupFile
             setupLoaded = false;
             try
             {
-                using (StreamReader inFile = new StreamReader(File.Open(filename, FileMode.Open)))
+                using (StreamReader inFile = new StreamReader(File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     SetupData = JsonConvert.DeserializeObject<SiteInfo>(inFile.ReadToEnd());
                     inFile.Close();

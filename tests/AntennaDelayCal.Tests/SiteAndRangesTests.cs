@@ -225,7 +225,7 @@ namespace AntennaDelayCal.Tests
                 Call(form, "saveMeasureButton_Click", form, EventArgs.Empty);
             }
             string[] csvLines = File.ReadAllLines(csv);
-            Assert.Equal("UID,X,Y,Delay", csvLines[0]);
+            Assert.Equal("UID,X,Y,Z,Delay", csvLines[0]);
             Assert.Equal("3,21.000,16.000,3.000,0.060", csvLines[3]);
             Assert.Equal(8, csvLines.Length);
 

@@ -251,6 +251,11 @@ namespace AntennaDelayCal
         }
         private void readBeaconInfo()
         {
+            if (BeaconComSelect.SelectedIndex < 0)
+            {
+                newStatus("No serial port selected");
+                return;
+            }
             if (BeaconComs.isOpen)
             {
                 BeaconComs.closeComPort();
@@ -450,6 +455,11 @@ namespace AntennaDelayCal
         }
         private void sendNewAntennaDelays()
         {
+            if (BeaconComSelect.SelectedIndex < 0)
+            {
+                newStatus("No serial port selected");
+                return;
+            }
             if (BeaconComs.openComPort(basicCOMPorts[BeaconComSelect.SelectedIndex]))
             {
                 byte[] cmdReply;
@@ -708,7 +718,7 @@ namespace AntennaDelayCal
                     try
                     {
                         StreamWriter sw = new StreamWriter(File.Open(SFD.FileName, FileMode.Create));
-                        sw.WriteLine("UID,X,Y,Delay");
+                        sw.WriteLine("UID,X,Y,Z,Delay");
                         foreach (beacon b in beaconLocations)
                         {
                             sw.WriteLine(b.FID.ToString() + "," +
@@ -721,7 +731,7 @@ namespace AntennaDelayCal
                     }
                     catch
                     {
-
+                        MessageBox.Show("Failed to save beacon file " + SFD.FileName);
                     }
                 }
             }
@@ -790,7 +800,7 @@ namespace AntennaDelayCal
                         StreamReader sr;
                         try
                         {
-                            sr = new StreamReader(File.Open(OFD.FileName, FileMode.Open));
+                            sr = new StreamReader(File.Open(OFD.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                         }
                         catch
                         {
@@ -929,7 +939,7 @@ namespace AntennaDelayCal
                 {
                     selectedRow = RangesDataTable.SelectedCells[0].RowIndex;
                 }
-                if ((selectedRow >= 0) && (selectedRow < CIRResults.Count()))
+                if ((selectedRow >= 0) && (selectedRow < RangesDataTable.Rows.Count))
                 {
                     int selectedID = int.Parse(RangesDataTable.Rows[selectedRow].Cells[1].Value.ToString());
                     for (int i = 0; i < CIRResults.Count(); i++)
@@ -1043,6 +1053,11 @@ namespace AntennaDelayCal
 
         private void RoverToBeaconButton_Click(object sender, EventArgs e)
         {
+            if (BeaconComSelect.SelectedIndex < 0)
+            {
+                newStatus("No serial port selected");
+                return;
+            }
             if (BeaconComs.isOpen)
             {
                 BeaconComs.closeComPort();

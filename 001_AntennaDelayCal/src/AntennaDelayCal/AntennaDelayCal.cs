@@ -364,7 +364,7 @@ namespace AntennaDelayCal
             StreamReader filin;
             try
             {
-                filin = new StreamReader(File.Open(file, FileMode.Open));
+                filin = new StreamReader(File.Open(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
             }
             catch
             {

@@ -581,7 +581,7 @@ namespace AntennaDelayCal
 
         private void beacon2SurveyIDSelect_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (beacon2SurveyIDSelect.SelectedIndex == beaconSurveyIDSelect.SelectedIndex)
+            if (beacon2SurveyIDSelect.Items.Count > 1 && beacon2SurveyIDSelect.SelectedIndex == beaconSurveyIDSelect.SelectedIndex)
             {
                 if (beacon2SurveyIDSelect.SelectedIndex == 0)
                     beaconSurveyIDSelect.SelectedIndex = 1;
