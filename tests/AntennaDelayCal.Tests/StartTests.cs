@@ -17,7 +17,7 @@ namespace AntennaDelayCal.Tests
                 Assert.True(Get<DataGridView>(form, "RangesDataTable").Visible);
                 Assert.True(Get<RadioButton>(form, "DelayCalcMode").Checked);
                 Assert.True(Get<GroupBox>(form, "delayOptionsGroup").Visible);
-                Assert.Equal("BrisaFen", Get<RadioButton>(form, "ElevationMirilio").Text);
+                Assert.Equal("BrisaFen", Get<RadioButton>(form, "ElevationAsta").Text);
                 Assert.False(Get<Button>(form, "RecalcButton").Enabled);
             }
         }

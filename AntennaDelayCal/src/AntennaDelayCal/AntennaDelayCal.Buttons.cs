@@ -72,7 +72,7 @@ namespace AntennaDelayCal
             {
                 elcorType = elevationCorrectionType.Outdoor;
             }
-            else if (ElevationMirilio.Checked)
+            else if (ElevationAsta.Checked)
             {
                 elcorType = elevationCorrectionType.AstaZero;
             }

@@ -95,7 +95,7 @@ namespace AntennaDelayCal
             this.diagModeSelect = new System.Windows.Forms.RadioButton();
             this.delayOptionsGroup = new System.Windows.Forms.GroupBox();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this.ElevationMirilio = new System.Windows.Forms.RadioButton();
+            this.ElevationAsta = new System.Windows.Forms.RadioButton();
             this.ElevationLarge = new System.Windows.Forms.RadioButton();
             this.ElevationSmall = new System.Windows.Forms.RadioButton();
             this.ElevationOff = new System.Windows.Forms.RadioButton();
@@ -1033,7 +1033,7 @@ namespace AntennaDelayCal
             // 
             // groupBox1
             // 
-            this.groupBox1.Controls.Add(this.ElevationMirilio);
+            this.groupBox1.Controls.Add(this.ElevationAsta);
             this.groupBox1.Controls.Add(this.ElevationLarge);
             this.groupBox1.Controls.Add(this.ElevationSmall);
             this.groupBox1.Controls.Add(this.ElevationOff);
@@ -1044,15 +1044,15 @@ namespace AntennaDelayCal
             this.groupBox1.TabStop = false;
             this.groupBox1.Text = "Elevation correction model";
             // 
-            // ElevationMirilio
+            // ElevationAsta
             // 
-            this.ElevationMirilio.AutoSize = true;
-            this.ElevationMirilio.Location = new System.Drawing.Point(295, 19);
-            this.ElevationMirilio.Name = "ElevationMirilio";
-            this.ElevationMirilio.Size = new System.Drawing.Size(68, 17);
-            this.ElevationMirilio.TabIndex = 3;
-            this.ElevationMirilio.Text = "BrisaFen";
-            this.ElevationMirilio.UseVisualStyleBackColor = true;
+            this.ElevationAsta.AutoSize = true;
+            this.ElevationAsta.Location = new System.Drawing.Point(295, 19);
+            this.ElevationAsta.Name = "ElevationAsta";
+            this.ElevationAsta.Size = new System.Drawing.Size(68, 17);
+            this.ElevationAsta.TabIndex = 3;
+            this.ElevationAsta.Text = "BrisaFen";
+            this.ElevationAsta.UseVisualStyleBackColor = true;
             // 
             // ElevationLarge
             // 
@@ -1828,7 +1828,7 @@ namespace AntennaDelayCal
         private System.Windows.Forms.RadioButton diagModeSelect;
         private System.Windows.Forms.GroupBox delayOptionsGroup;
         private System.Windows.Forms.GroupBox groupBox1;
-        private System.Windows.Forms.RadioButton ElevationMirilio;
+        private System.Windows.Forms.RadioButton ElevationAsta;
         private System.Windows.Forms.RadioButton ElevationLarge;
         private System.Windows.Forms.RadioButton ElevationSmall;
         private System.Windows.Forms.RadioButton ElevationOff;

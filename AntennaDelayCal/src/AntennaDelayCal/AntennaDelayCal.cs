@@ -270,7 +270,7 @@ namespace AntennaDelayCal
                     ElevationLarge.Checked = true;
                     break;
                 case elevationCorrection.BrisaFen:
-                    ElevationMirilio.Checked = true;
+                    ElevationAsta.Checked = true;
                     break;
 
             }
@@ -446,7 +446,7 @@ namespace AntennaDelayCal
             }
         }
 
-        private void saveValueUpdate(NumericUpDown UIElement, float newValue)
+        private void safeValueUpdate(NumericUpDown UIElement, float newValue)
         {
             if (UIElement.InvokeRequired)
             {
@@ -1001,18 +1001,18 @@ namespace AntennaDelayCal
                                           object vars)
         {
             int i;
-            fullSurveyData _d = (fullSurveyData)vars;
+            fullSurveyData fullData = (fullSurveyData)vars;
             List<double[]> beaconPositions;
-            calculate2DBeaconLocations(_d, p, out beaconPositions);
+            calculate2DBeaconLocations(fullData, p, out beaconPositions);
 
             for (i = 0; i < dy.Length; i++)
             {
                 int index = -1;
                 // find a beacon that corrosponds to this measurment
                 // search through the indeces to find each beacon
-                for(int j = 0; j< _d.beaconsInStructure; j++)
+                for(int j = 0; j< fullData.beaconsInStructure; j++)
                 {
-                    if (_d.measurments[i].index1 == _d.beaconIndex[j] || _d.measurments[i].index2 == _d.beaconIndex[j])
+                    if (fullData.measurments[i].index1 == fullData.beaconIndex[j] || fullData.measurments[i].index2 == fullData.beaconIndex[j])
                     {
                         index = j;
                     }
@@ -1021,23 +1021,23 @@ namespace AntennaDelayCal
                 if (index >= 0)
                 {
                     beacon other;
-                    if (_d.measurments[i].index1 == _d.beaconIndex[index])
+                    if (fullData.measurments[i].index1 == fullData.beaconIndex[index])
                     {
-                        other = _d.beacons[_d.measurments[i].index2];
+                        other = fullData.beacons[fullData.measurments[i].index2];
                     }
                     else
                     {
-                        other = _d.beacons[_d.measurments[i].index1];
+                        other = fullData.beacons[fullData.measurments[i].index1];
                     }
 
                     // assume zero error due to delay offset for this beacon - error could get compounded for other beacons. Indeed if there are any ranges that do not contain this beacon, bad.
-                    double b1b2 = _d.beacons[_d.beaconIndex[index]].delay;
+                    double surveyBeaconDelay = fullData.beacons[fullData.beaconIndex[index]].delay;
                     double dx = beaconPositions[index][0] - other.XPos;
                     double dy1 = beaconPositions[index][1] - other.YPos;
-                    double dz = _d.beacons[_d.beaconIndex[index]].ZPos - other.ZPos;
+                    double dz = fullData.beacons[fullData.beaconIndex[index]].ZPos - other.ZPos;
 
 
-                    dy[i] = Math.Sqrt(dx * dx + dy1 * dy1 + dz * dz) - _d.measurments[i].Measured + other.delay + b1b2;
+                    dy[i] = Math.Sqrt(dx * dx + dy1 * dy1 + dz * dz) - fullData.measurments[i].Measured + other.delay + surveyBeaconDelay;
                     
                 }
                 else
@@ -1054,18 +1054,18 @@ namespace AntennaDelayCal
                                    object vars)
         {
             int i;
-            fullSurveyData _d = (fullSurveyData)vars;
+            fullSurveyData fullData = (fullSurveyData)vars;
             List<double[]> beaconPositions;
-            calculate3DBeaconLocations(_d, p, out beaconPositions);
+            calculate3DBeaconLocations(fullData, p, out beaconPositions);
 
             for (i = 0; i < dy.Length; i++)
             {
                 int index = -1;
                 // find a beacon that corrosponds to this measurment
                 // search through the indeces to find each beacon
-                for (int j = 0; j < _d.beaconsInStructure; j++)
+                for (int j = 0; j < fullData.beaconsInStructure; j++)
                 {
-                    if (_d.measurments[i].index1 == _d.beaconIndex[j] || _d.measurments[i].index2 == _d.beaconIndex[j])
+                    if (fullData.measurments[i].index1 == fullData.beaconIndex[j] || fullData.measurments[i].index2 == fullData.beaconIndex[j])
                     {
                         index = j;
                     }
@@ -1074,23 +1074,23 @@ namespace AntennaDelayCal
                 if (index >= 0)
                 {
                     beacon other = new beacon();
-                    if (_d.measurments[i].index1 == _d.beaconIndex[index])
+                    if (fullData.measurments[i].index1 == fullData.beaconIndex[index])
                     {
-                        other = _d.beacons[_d.measurments[i].index2];
+                        other = fullData.beacons[fullData.measurments[i].index2];
                     }
                     else
                     {
-                        other = _d.beacons[_d.measurments[i].index1];
+                        other = fullData.beacons[fullData.measurments[i].index1];
                     }
 
                     // assume zero error due to delay offset for this beacon - error could get compounded for other beacons. Indeed if there are any ranges that do not contain this beacon, bad.
-                    double b1b2 = _d.beacons[_d.beaconIndex[index]].delay;
+                    double surveyBeaconDelay = fullData.beacons[fullData.beaconIndex[index]].delay;
                     double dx = beaconPositions[index][0] - other.XPos;
                     double dy1 = beaconPositions[index][1] - other.YPos;
                     double dz = beaconPositions[index][2] - other.ZPos;
 
 
-                    dy[i] = Math.Sqrt(dx * dx + dy1 * dy1 + dz*dz) - _d.measurments[i].Measured + other.delay + b1b2;
+                    dy[i] = Math.Sqrt(dx * dx + dy1 * dy1 + dz*dz) - fullData.measurments[i].Measured + other.delay + surveyBeaconDelay;
 
                 }
                 else
