@@ -123,7 +123,6 @@ namespace SetupFile
             ChannelNumber = 4;
             PowerLevel = 18.5f;
             LeadingEdgeTimeThreshold = 740;
-            Prf = 1;
             Sfd = 0;
             TxPowerMode = 0;
         }

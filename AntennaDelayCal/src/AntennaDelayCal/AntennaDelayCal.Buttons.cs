@@ -276,7 +276,7 @@ namespace AntennaDelayCal
             {
                 byte[] stmReply;
                 byte[] cmdReply;
-                string stmComs = "Failed to read STM FW" + Environment.NewLine; ;
+                string stmComs = "Failed to read STM FW" + Environment.NewLine;
                 if (BeaconComs.sendSTMCommand(0x17, out stmReply, 1000) && stmReply.Length >= 6)
                 {
                     uint firmeare1 = BitConverter.ToUInt16(stmReply, 0);
@@ -1068,9 +1068,6 @@ namespace AntennaDelayCal
                 bool stmCommandComplete = false;
                 if (BeaconComs.sendSTMCommand(0x17, out cmdReply, 1000) && cmdReply.Length >= 6)
                 {
-                    uint firmeare1 = BitConverter.ToUInt16(cmdReply, 0);
-                    uint firmeare2 = BitConverter.ToUInt16(cmdReply, 2);
-                    uint firmeare3 = BitConverter.ToUInt16(cmdReply, 4);
                     stmCommandComplete = true;
                 }
                 // enter LPC command mode

@@ -82,7 +82,7 @@ namespace AntennaDelayCal
         {
             if (index < beaconLocations.Count)
             {
-                return (uint)beaconLocations[index].FID;
+                return beaconLocations[index].FID;
             }
             return 0;
         }
@@ -1073,7 +1073,7 @@ namespace AntennaDelayCal
 
                 if (index >= 0)
                 {
-                    beacon other = new beacon();
+                    beacon other;
                     if (fullData.measurments[i].index1 == fullData.beaconIndex[index])
                     {
                         other = fullData.beacons[fullData.measurments[i].index2];

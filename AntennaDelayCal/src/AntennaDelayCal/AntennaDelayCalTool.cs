@@ -160,7 +160,7 @@ namespace AntennaDelayCal
                         bool beaconToBeFixed = true;
                         for (int c = 0; c < fullData.beaconsInStructure; c++)
                         {
-                            if ((uint)beaconLocations[i].FID == beaconSurveyTarget[c])
+                            if (beaconLocations[i].FID == beaconSurveyTarget[c])
                             {
                                 fullData.beaconIndex[c] = i;
                                 beaconToBeFixed = false;

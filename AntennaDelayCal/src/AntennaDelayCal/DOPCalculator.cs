@@ -63,14 +63,12 @@ namespace AntennaDelayCal
                 return false;
             if (!useGroundBounce)
                 return true;
-            double freq = frequencyToUse;
-
-            double pulseWidth = (299792458 / 1e6) / (freq - 375);
+            double pulseWidth = (299792458 / 1e6) / (frequencyToUse - 375);
             double departureTime1 = Math.Sqrt(4 * height1 * height1 - pulseWidth * pulseWidth);
             double departureTime2 = Math.Sqrt(4 * height2 * height2 - pulseWidth * pulseWidth);
             double RM = (departureTime1 * departureTime2) / (2 * pulseWidth);
 
-            pulseWidth = (299792458 / 1e6) / (freq + 375);
+            pulseWidth = (299792458 / 1e6) / (frequencyToUse + 375);
             departureTime1 = Math.Sqrt(4 * height1 * height1 - pulseWidth * pulseWidth);
             departureTime2 = Math.Sqrt(4 * height2 * height2 - pulseWidth * pulseWidth);
             double UM = (departureTime1 * departureTime2) / (2 * pulseWidth);

@@ -100,11 +100,11 @@ namespace BeaconComms
 
                 res.channel = dataStuff.channel;
                 res.LeadingEdgeThreshold = dataStuff.leadingEdge;
-                res.power = (float)dataStuff.power / 2.0f;
+                res.power = dataStuff.power / 2.0f;
                 res.preamble = dataStuff.preamble;
-                res.PRF = (RadioSettings.ePRF)((dataStuff.flags & 0x02) > 0 ? 1 : 0);
-                res.SFD = (RadioSettings.eSFD)((dataStuff.flags & 0x04) > 0 ? 1 : 0);
-                res.smartPower = ((dataStuff.flags & 0x01) > 0 ? 1 : 0) != 0;
+                res.PRF = (dataStuff.flags & 0x02) > 0 ? RadioSettings.ePRF.PRF64 : RadioSettings.ePRF.PRF16;
+                res.SFD = (dataStuff.flags & 0x04) > 0 ? RadioSettings.eSFD.DecaWave : RadioSettings.eSFD.IEEE;
+                res.smartPower = (dataStuff.flags & 0x01) > 0;
                 res.customReg = (dataStuff.customRegisters > 0);
                 return res;
             }
@@ -165,14 +165,6 @@ namespace BeaconComms
             }
             else
             {
-                dataOut = new byte[256];      //for ease, just create an empty version of the block
-                for (int i = 0; i < 256; i++) dataOut[i] = 0x00;
-
-                GCHandle pinnedStuff = GCHandle.Alloc(dataOut, GCHandleType.Pinned);
-                VIPSConfigStart wholeConfig = (VIPSConfigStart)Marshal.PtrToStructure(
-                    pinnedStuff.AddrOfPinnedObject(), typeof(VIPSConfigStart));
-                pinnedStuff.Free();
-
                 return null;
             }
         }
@@ -333,7 +325,7 @@ namespace BeaconComms
             if (length >= 2)
                 crc = getCRC(rxBytes, index + 8, (int)length - 2);
 
-            byte[] gotCRC = BitConverter.GetBytes(crc).ToArray();
+            byte[] gotCRC = BitConverter.GetBytes(crc);
             if (length >= 2 && gotCRC[0] == rxBytes[index + 8 + length - 2]
                 && gotCRC[1] == rxBytes[index + 8 + length - 1])
                 packet.hadChecksum = true;
@@ -414,8 +406,6 @@ namespace BeaconComms
             }
             else if (sendSTMCommand(0x7E, out reply))
             {
-                byte[] ascii = new byte[7];
-                System.Text.Encoding.UTF8.GetString(ascii);
                 deviceType = reply[1];
                 deviceSubtype = reply[2];
                 serial = 0;
@@ -483,7 +473,7 @@ namespace BeaconComms
             List<byte> data = new List<byte> { 0x07, 0x04 + 1, commandByte };
             ushort crc16_data = getCRC(data.ToArray());
             data.AddRange(BitConverter.GetBytes(crc16_data).Reverse());
-            BeaconPort.Write(data.ToArray(), 0, data.ToArray().Length);
+            BeaconPort.Write(data.ToArray(), 0, data.Count);
             byte[] recv;
             return readSTMReply(commandByte, out recv, timeout);
         }
@@ -495,7 +485,7 @@ namespace BeaconComms
             data.AddRange(commandBytes);
             ushort crc16_data = getCRC(data.ToArray());
             data.AddRange(BitConverter.GetBytes(crc16_data).Reverse());
-            BeaconPort.Write(data.ToArray(), 0, data.ToArray().Length);
+            BeaconPort.Write(data.ToArray(), 0, data.Count);
             byte[] recv;
             return readSTMReply(commandBytes[0], out recv, timeout);
         }
@@ -506,7 +496,7 @@ namespace BeaconComms
             List<byte> data = new List<byte> { 0x07, 0x04 + 1, commandByte };
             ushort crc16_data = getCRC(data.ToArray());
             data.AddRange(BitConverter.GetBytes(crc16_data).Reverse());
-            BeaconPort.Write(data.ToArray(), 0, data.ToArray().Length);
+            BeaconPort.Write(data.ToArray(), 0, data.Count);
             return readSTMReply(commandByte, out dataOut, timeout);
         }
 
