@@ -387,7 +387,7 @@ namespace AntennaDelayCal
                         {
                             settingsString += " Unusual PRF of 16";
                         }
-                        if (currentRadio.SFD != 0)
+                        if (currentRadio.SFD != BeaconComms.RadioSettings.eSFD.IEEE)
                         {
                             settingsString += " Unusual SFD option";
                         }
